@@ -22,6 +22,8 @@ namespace DocDown3_net40
             if (_frmMain._DOC_INFO.DOC_TYPE.ToUpper() == Global.DOC_TYPE.TXT.ToString())
             {
                 GetTXT(1);
+                // A failed TXT download is logged once, as DownError's FAILE line.
+                if (ErrorFlag) return;
             }
             else
             {
