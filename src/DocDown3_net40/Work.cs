@@ -94,8 +94,6 @@ namespace DocDown3_net40
                 _frmMain.AddGridView(_frmMain.RowCountTemp, 2, string.Format(Global._WORK_STATUS_INFO.DOCIN_DOWN_ERROR, page));
 
             _frmMain.ChangeBtnSubmitText(true);
-            if (page == 0)
-                _frmMain.AddGridView(_frmMain.RowCountTemp, 2, Global._WORK_STATUS_INFO.DOWN_ERROR);
 
             //sign 3 是在list里面，具体为失败.
             ushort _rowtemp = _frmMain.RowCountTemp;
