@@ -26,7 +26,7 @@ namespace DocDown3_net40
         //任务:转换图片格式
         protected void GetJPG()
         {
-            _frmMain.AddGridView(_frmMain.RowCountTemp, 2, Global._WORK_STATUS_INFO.CONVERT_JPG);
+            _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.CONVERT_JPG);
 
             SWFToImage.SWFToImageObject converter = new SWFToImage.SWFToImageObject();
             converter.ImageWidth = Global._JPG_SIZE.W;
@@ -43,14 +43,14 @@ namespace DocDown3_net40
 
                 //进度
                 string _jindu = _i.ToString() + @"/" + totalPage.ToString();
-                _frmMain.AddGridView(_frmMain.RowCountTemp, 2, Global._WORK_STATUS_INFO.CONVERT_JPG + _jindu);
+                _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.CONVERT_JPG + _jindu);
             }
         }
 
         //任务: 创建PDF文件
         protected void GetPDF()
         {
-            _frmMain.AddGridView(_frmMain.RowCountTemp, 2, Global._WORK_STATUS_INFO.CREATE_PDF);
+            _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.CREATE_PDF);
 
             // A2 pages with 5-point margins. FileMode.Create overwrites an existing PDF of the
             // same name.
@@ -68,7 +68,7 @@ namespace DocDown3_net40
 
                 //进度
                 var _jindu = _i.ToString() + @"/" + totalPage.ToString();
-                _frmMain.AddGridView(_frmMain.RowCountTemp, 2, Global._WORK_STATUS_INFO.CREATE_PDF + _jindu);
+                _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.CREATE_PDF + _jindu);
             }
 
             // Closing the document finishes and closes the PDF file.
@@ -89,9 +89,9 @@ namespace DocDown3_net40
         protected void DownError(int page)
         {
             if (page == 0)
-                _frmMain.AddGridView(_frmMain.RowCountTemp, 2, Global._WORK_STATUS_INFO.DOWN_ERROR);
+                _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.DOWN_ERROR);
             else
-                _frmMain.AddGridView(_frmMain.RowCountTemp, 2, string.Format(Global._WORK_STATUS_INFO.DOCIN_DOWN_ERROR, page));
+                _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, string.Format(Global._WORK_STATUS_INFO.DOCIN_DOWN_ERROR, page));
 
             _frmMain.ChangeBtnSubmitText(true);
 
