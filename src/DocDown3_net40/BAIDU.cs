@@ -92,8 +92,8 @@ namespace DocDown3_net40
                         tempStr = _crifanLib.GetText(baiDuSWFUrlList[index].pageLoadUrl, Global._FILE_ENCODING.EN);
                         File.WriteAllText(string.Format(Global._FILE_PATH.SWF_SMALL_PATH, i), tempStr, Global._FILE_ENCODING.EN);
                         rescount++;
-                        string tempi = rescount.ToString() + "/" + totalPage.ToString();
-                        _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.START_WORK + tempi);
+                        string progress = rescount.ToString() + "/" + totalPage.ToString();
+                        _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.START_WORK + progress);
                     }
                 }
                 return;
@@ -121,8 +121,8 @@ namespace DocDown3_net40
             {
                 File.WriteAllText(string.Format(Global._FILE_PATH.SWF_SMALL_PATH, i), msubc[j].Value, Global._FILE_ENCODING.EN);
                 rescount++;
-                string tempi = rescount.ToString() + "/" + totalPage.ToString();
-                _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.START_WORK + tempi);
+                string progress = rescount.ToString() + "/" + totalPage.ToString();
+                _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, Global._WORK_STATUS_INFO.START_WORK + progress);
             }
             // Each response covers only fromPage..toPage. Recursion fetches the next chunk until
             // toPage reaches the totalPage read on the first call.
