@@ -55,8 +55,7 @@ namespace DocDown3_net40
                     "&q=" + _frmMain.qudaohao +
                     "&m=" + _frmMain._DOC_INFO.macaddr +
                     "&a=k&k=" + _frmMain._DOC_INFO.DOC_NAME;
-                crifanLib ctempCRF = new crifanLib();
-                ctempCRF.getUrlRespHtml(ulog, "gb2312");
+                new crifanLib().getUrlRespHtml(ulog, "gb2312");
             }
             catch
             {
@@ -174,8 +173,7 @@ namespace DocDown3_net40
                     try
                     {
                         tempstr = crifan.getUrlRespHtml(_frmMain._DOC_INFO.jsonTxtStr[i]);
-                        string tempi = i.ToString();
-                        _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, "获取第" + tempi + "个数据字典");
+                        _frmMain.AddGridView(_frmMain.RowCountTemp, (int)GridView_Index.WorkStatus, "获取第" + i.ToString() + "个数据字典");
                     }
                     catch { }
                     finally
